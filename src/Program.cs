@@ -11,7 +11,7 @@ namespace CalnoTia
         static void Main(string[] args)
         {
             // İndirilen dosyanın URL'si
-            string downloadUrl = "https://updates.example/cursedkings/ckupdate.zip";
+            string downloadUrl = args.Length > 0 ? args[0] : "https://updates.example/cursedkings/ckupdate.zip";
 
             // İndirilen dosyanın kaydedileceği yol
             string savePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".cursedkings");
@@ -48,7 +48,7 @@ namespace CalnoTia
                     // İndirme ilerlemesi için bir event handler ekleyin
                     client.DownloadProgressChanged += WebClient_DownloadProgressChanged;
                     // Dosyayı indir
-                    client.DownloadFile(downloadUrl, saveFilePath);
+                    client.DownloadFileTaskAsync(downloadUrl, saveFilePath).Wait();
 
                     // ZIP dosyasını çıkart
                     if (!Directory.Exists(extractionPath))
